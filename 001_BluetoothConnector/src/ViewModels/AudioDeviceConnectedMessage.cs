@@ -1,0 +1,8 @@
+using BluetoothConnector.Model;
+
+namespace BluetoothConnector.ViewModels
+{
+    class AudioDeviceConnectedMessage
+    {
+    }
+}
