@@ -81,7 +81,11 @@ namespace InTheHand.Net.Sockets
         public void SetServiceState(Guid service, bool state)
         {
             var rows = HostState.Read();
-            var row = ReachableRow(rows);
+            var row = Row(rows);
+            // A device that is off never hears the request: nothing changes.
+            if (row[3] == "off")
+                return;
+
             var name = BluetoothService.GetName(service);
             if (!HostState.Names(row[4]).Contains(name))
                 throw new ArgumentException(String.Format("The device does not offer the service {0}.", service));
@@ -118,7 +122,9 @@ namespace InTheHand.Net.Sockets
 
         private static Guid ServiceId(string name)
         {
-            return (Guid)typeof(BluetoothService).GetField(name).GetValue(null);
+            // A service of the device's maker is named by its 128-bit UUID.
+            Guid uuid;
+            return Guid.TryParse(name, out uuid) ? uuid : (Guid)typeof(BluetoothService).GetField(name).GetValue(null);
         }
     }
 }

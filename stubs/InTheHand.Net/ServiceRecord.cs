@@ -23,9 +23,12 @@ namespace InTheHand.Net.Bluetooth
 
         internal ServiceRecord(Guid serviceClass)
         {
-            // A class in the Bluetooth base UUID range is listed by its 16-bit short form.
+            // A class that the Bluetooth SIG assigned is listed by its 16-bit short form, another by its 128-bit UUID.
             var uuid16 = (UInt16)BitConverter.ToUInt32(serviceClass.ToByteArray(), 0);
-            var classes = new List<ServiceElement> { new ServiceElement(ElementType.Uuid16, uuid16) };
+            var classes = new List<ServiceElement>
+            {
+                BluetoothService.GetName(serviceClass) == null ? new ServiceElement(ElementType.Uuid128, serviceClass) : new ServiceElement(ElementType.Uuid16, uuid16)
+            };
             _attributes[ServiceAttributeId.ServiceClassIdList] = new ServiceAttribute(new ServiceElement(ElementType.ElementSequence, classes));
         }
 

@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using BluetoothConnector.Model;
 using Xunit;
 
@@ -24,7 +26,8 @@ namespace BluetoothConnector.Tests
             File.WriteAllLines(StateFile, new[]
             {
                 "device|00:1A:7D:DA:71:13|Headphones|on|AudioSink,AVRemoteControl,Handsfree|AudioSink|" + HeadphonesEndpoint,
-                "device|00:1B:DC:0F:20:5A|Keyboard|on|HumanInterfaceDevice||",
+                // The keyboard also offers a service of its maker's, whose 128-bit UUID has no name.
+                "device|00:1B:DC:0F:20:5A|Keyboard|on|HumanInterfaceDevice,9e6e8c1a-2f4b-4a57-8d3c-6b1f0a2e4d75||",
                 "device|00:1E:C2:A1:B4:07|Speaker|off|AudioSink||",
                 "endpoint|0e3a1f6c-7d2b-4c8e-b1a9-3f5e6d7c8b9a|Speakers",
             });
@@ -58,6 +61,7 @@ namespace BluetoothConnector.Tests
 
             Assert.Equal(new[] { "AudioSink", "AVRemoteControl", "Handsfree" }, services.Select(o => o.Name));
             Assert.Equal(new[] { true, false, false }, services.Select(o => o.IsConnected));
+            Assert.Equal(new[] { "HumanInterfaceDevice" }, _manager.GetServices(Device("Keyboard")).Select(o => o.Name));
         }
 
         [Fact]
@@ -95,6 +99,30 @@ namespace BluetoothConnector.Tests
             var newEndpoint = lines[0].Split('|')[6];
             Assert.NotEqual(HeadphonesEndpoint, newEndpoint);
             Assert.Contains("default|multimedia|" + newEndpoint, lines);
+        }
+
+        [Fact(Timeout = 60000)]
+        public async Task ToggleServiceStateOfADeviceSwitchedOffThrows()
+        {
+            var device = Device("Headphones");
+            var handsfree = _manager.GetServices(device).Single(o => o.Name == "Handsfree");
+            File.WriteAllLines(StateFile, File.ReadAllLines(StateFile).Select(line => line.Replace("|Headphones|on|", "|Headphones|off|")));
+
+            await Assert.ThrowsAsync<BluetoothException>(() => Task.Run(() => _manager.ToggleServiceState(device, handsfree)));
+        }
+
+        [Fact]
+        public void ConnectAudioDeviceSeesTheEndpointThatConnectingAdds()
+        {
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "SetDefaultAudioDevice.exe"), "SetDefaultAudioDevice.exe");
+            var device = Device("Headphones");
+            _manager.ToggleServiceState(device, _manager.GetServices(device).Single(o => o.Name == "AudioSink"));
+
+            var stopwatch = Stopwatch.StartNew();
+            _manager.ConnectAudioDevice(device);
+
+            // The model waits up to 30 s for a new endpoint, then 3 s more once it is seen.
+            Assert.True(stopwatch.Elapsed < TimeSpan.FromSeconds(15));
         }
 
         [Fact]

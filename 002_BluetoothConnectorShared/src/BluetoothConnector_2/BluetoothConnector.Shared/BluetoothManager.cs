@@ -92,8 +92,11 @@ namespace BluetoothConnector.Model
                     var svcClasses = GetServiceClasses(record);
 
                     // Unfortunately, InTheHand can't enumerate services that are not currently connected, so we end up parsing the service list to find a guid.
-                    string item = svcClasses.Split(new char[] { ' ', ',' } )[1];
-                    list.Add(new BluetoothServiceInfo(underlyingDevice, _serviceNameToIdDictionary[item], item));
+                    // A record without a class list, or whose first class has no name, is skipped.
+                    string item = svcClasses.Split(new char[] { ' ', ',' } ).ElementAtOrDefault(1);
+                    Guid serviceId;
+                    if (item != null && _serviceNameToIdDictionary.TryGetValue(item, out serviceId))
+                        list.Add(new BluetoothServiceInfo(underlyingDevice, serviceId, item));
                 }
             }
             catch (Exception ex)
@@ -176,11 +179,11 @@ namespace BluetoothConnector.Model
             {
                 var currentDeviceIds = GetAudioDeviceIds();
                 bool deviceChanged = false;
-                if (currentDeviceIds.Count() == lastDeviceIds.Count())
+                if (currentDeviceIds.Count() >= lastDeviceIds.Count())
                 {
-                    foreach (var item in lastDeviceIds)
+                    foreach (var item in currentDeviceIds)
                     {
-                        if (!currentDeviceIds.Contains(item))
+                        if (!lastDeviceIds.Contains(item))
                         {
                             deviceChanged = true;
                             break;
@@ -297,8 +300,14 @@ namespace BluetoothConnector.Model
             
             bluetoothDevice.SetServiceState(service.ServiceId, service.IsConnected ? false : true);
             
-            while (service.IsConnected == wasConnected)
+            // Give up after ten seconds: a device that is off or refuses never changes the state.
+            const int numIterations = 100;
+            for (int i = 0; service.IsConnected == wasConnected; i++)
             {
+                if (i == numIterations)
+                {
+                    throw new BluetoothException(String.Format("Failed to change the state of the '{0}' service.  Is your device switched on?", service.Name));
+                }
                 Thread.Sleep(100);
             }
         }
