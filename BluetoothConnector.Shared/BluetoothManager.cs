@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Globalization;
-using System.Reflection;
 using System.Collections.Generic;
 using InTheHand.Net.Sockets;
 using InTheHand.Net.Bluetooth;
@@ -45,8 +44,7 @@ namespace BluetoothConnector.Model
         {
             _serviceNameToIdDictionary = new Dictionary<string, Guid>();
             // Use reflection to populate a list of all the built-in services and their guids.
-            var assembly = Assembly.GetAssembly(typeof(BluetoothService));
-            var type = assembly.GetType("InTheHand.Net.Bluetooth.BluetoothService", true);
+            var type = typeof(BluetoothService);
 
             var fields = type.GetFields();
 
@@ -199,45 +197,40 @@ namespace BluetoothConnector.Model
                 }
                 Thread.Sleep(1000);
             }
+
+            var bluetoothAudioDevice = GetBluetoothAudioDevice(device.Name);
+            if (bluetoothAudioDevice == null)
             {
+                throw new BluetoothException("Failed to find the bluetooth audio device.  You will need to set the default audio device manually.");
+            }
 
-                var bluetoothAudioDevice = GetBluetoothAudioDevice(device.Name);
-                if (bluetoothAudioDevice == null)
-                {
-                    throw new BluetoothException("Failed to find the bluetooth audio device.  You will need to set the default audio device manually.");
-                }
+            if (!File.Exists(_setDefaultAudioDeviceExeName))
+            {
+                throw new BluetoothException(String.Format("Failed to find '{0}' in the current directory:\n\n{1}.", _setDefaultAudioDeviceExeName, Environment.CurrentDirectory));
+            }
 
-                if (!File.Exists(_setDefaultAudioDeviceExeName))
-                {
-                    throw new BluetoothException(String.Format("Failed to find '{0}' in the current directory:\n\n{1}.", _setDefaultAudioDeviceExeName, System.Environment.CurrentDirectory));
-                }
+            var audioDeviceId = GetAudioDeviceIdAsGuid(bluetoothAudioDevice);
 
-                var audioDeviceId = GetAudioDeviceIdAsGuid(bluetoothAudioDevice);
+            Process setDefaultAudioDeviceCommand = Process.Start(_setDefaultAudioDeviceExeName, String.Format("{{{0}}} {1}", audioDeviceId.ToString(), "multimedia"));
+            setDefaultAudioDeviceCommand.WaitForExit();
 
-                Process setDefaultAudioDeviceCommand = System.Diagnostics.Process.Start(_setDefaultAudioDeviceExeName, String.Format("{{{0}}} {1}", audioDeviceId.ToString(), "multimedia"));
-                setDefaultAudioDeviceCommand.WaitForExit();
-
-                if (setDefaultAudioDeviceCommand.ExitCode != 0)
-                {
-                    throw new BluetoothException(String.Format("Failed to change the default audio device for device id '{0}'.\n\nError code: {1}", audioDeviceId, setDefaultAudioDeviceCommand.ExitCode));
-                }
+            if (setDefaultAudioDeviceCommand.ExitCode != 0)
+            {
+                throw new BluetoothException(String.Format("Failed to change the default audio device for device id '{0}'.\n\nError code: {1}", audioDeviceId, setDefaultAudioDeviceCommand.ExitCode));
             }
         }
 
         private static Guid GetAudioDeviceIdAsGuid(MMDevice audioDevice)
         {
-            var iddStr = audioDevice.ID.Substring("{0.0.0.00000000}.".Length);
-            var audioDeviceId = Guid.Parse(iddStr);
-            return audioDeviceId;
+            var idString = audioDevice.ID.Substring("{0.0.0.00000000}.".Length);
+            return Guid.Parse(idString);
         }
 
         private BluetoothDeviceInfo GetUnderlyingDevice(BluetoothDevice selectedDevice)
         {
-            var result = (from o in _deviceInfos
-                         where o.DeviceAddress.ToString() == selectedDevice.Address
-                         select o).First();
-            
-            return result;
+            return (from o in _deviceInfos
+                    where o.DeviceAddress.ToString() == selectedDevice.Address
+                    select o).First();
         }
         
         private IEnumerable<Guid> GetAudioDeviceIds()
@@ -298,7 +291,7 @@ namespace BluetoothConnector.Model
 
             var wasConnected = service.IsConnected;
             
-            bluetoothDevice.SetServiceState(service.ServiceId, service.IsConnected ? false : true);
+            bluetoothDevice.SetServiceState(service.ServiceId, !service.IsConnected);
             
             // Give up after ten seconds: a device that is off or refuses never changes the state.
             const int numIterations = 100;
